@@ -79,6 +79,8 @@ namespace LibUSBlight
 
             foreach (var _port in arrayPorts) {
                 this.CommPort = _port;
+                // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
+                if (this.CommPort != _port) { continue; }
                 // The probe is a real command, so every light that answers also gets RED_OFF.
                 byte[] sut = SendCommand(this.RED_OFF);
 
@@ -242,12 +244,13 @@ namespace LibUSBlight
         {
             // default return value
             byte[] serialReturn = null;
+            System.IO.Ports.SerialPort selectedPort = null;
 
             try
             {
                 // A new port object on every call, opened and closed here, so no port stays held
                 // between commands.
-                System.IO.Ports.SerialPort selectedPort = new System.IO.Ports.SerialPort(commPort);
+                selectedPort = new System.IO.Ports.SerialPort(commPort);
 
                 selectedPort.BaudRate = this.Baud;
                 selectedPort.DataBits = this.DataBits;
@@ -266,7 +269,8 @@ namespace LibUSBlight
                 selectedPort.DiscardInBuffer();
                 selectedPort.Write(buffer, 0, byteCount);
 
-                // setup a delay
+                // setup a delay, with one handler however many sends this instance makes
+                this.tmr.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
                 this.tmr.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 // Each send restarts the count from this interval, so one wait never shortens the
                 // next.
@@ -293,7 +297,8 @@ namespace LibUSBlight
                 selectedPort = null;
                 return serialReturn;
             }
-            catch{}
+            // An exception after Open must not leave the port open for the next call.
+            catch{ if (selectedPort != null) selectedPort.Dispose(); }
             // return the default value if there is something wrong
             return serialReturn;
         }
@@ -395,6 +400,8 @@ namespace LibUSBlight
 
             foreach (var _port in arrayPorts) {
                 this.CommPort = _port;
+                // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
+                if (this.CommPort != _port) { continue; }
                 byte[] sut = SendCommand(this.RED_OFF);
 
                 if ((sut != null) && (sut.Length > 0)) {
@@ -549,10 +556,11 @@ namespace LibUSBlight
         {
             // default return value
             byte[] serialReturn = null;
+            System.IO.Ports.SerialPort selectedPort = null;
 
             try
             {
-                System.IO.Ports.SerialPort selectedPort = new System.IO.Ports.SerialPort(commPort);
+                selectedPort = new System.IO.Ports.SerialPort(commPort);
 
                 selectedPort.BaudRate = this.Baud;
                 selectedPort.DataBits = this.DataBits;
@@ -568,7 +576,8 @@ namespace LibUSBlight
                 selectedPort.DiscardInBuffer();
                 selectedPort.Write(buffer, 0, byteCount);
 
-                // setup a delay
+                // setup a delay, with one handler however many sends this instance makes
+                this.tmr.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
                 this.tmr.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 // Interval is reloaded on every send, so changes to SerialResponseWaitTime apply
                 // to the next command.
@@ -592,7 +601,8 @@ namespace LibUSBlight
                 selectedPort = null;
                 return serialReturn;
             }
-            catch{}
+            // An exception after Open must not leave the port open for the next call.
+            catch{ if (selectedPort != null) selectedPort.Dispose(); }
             return serialReturn;
         }
         /// <summary>
@@ -657,7 +667,7 @@ namespace LibUSBlight
         /// <summary>
         /// RED_ON and RED_OFF are five-byte frames; the tables after them are four bytes long.
         /// </summary>
-        public byte[] RED_ON  = { 0x7E, 0xAA, 0x01, 0x01, 0xEF };
+        public byte[] RED_ON  = { START, 0x04, 0x01, 0x01, END };
         public byte[] RED_OFF = { 0xFF, 0x01, 0x01, 0x01, 0xAA };
         public byte[] GREEN_ON = { 0xA0, 0x02, 0x01, 0xA3 };
         public byte[] GREEN_FLASH = { 0xA0, 0x02, 0x01, 0xB4 };
@@ -693,6 +703,8 @@ namespace LibUSBlight
 
             foreach (var _port in arrayPorts) {
                 this.CommPort = _port;
+                // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
+                if (this.CommPort != _port) { continue; }
                 byte[] sut = SendCommand(this.RED_OFF);
 
                 if ((sut != null) && (sut.Length > 0)) {
@@ -850,10 +862,11 @@ namespace LibUSBlight
         {
             // default return value
             byte[] serialReturn = null;
+            System.IO.Ports.SerialPort selectedPort = null;
 
             try
             {
-                System.IO.Ports.SerialPort selectedPort = new System.IO.Ports.SerialPort(commPort);
+                selectedPort = new System.IO.Ports.SerialPort(commPort);
 
                 selectedPort.BaudRate = this.Baud;
                 selectedPort.DataBits = this.DataBits;
@@ -869,7 +882,8 @@ namespace LibUSBlight
                 selectedPort.DiscardInBuffer();
                 selectedPort.Write(buffer, 0, byteCount);
 
-                // setup a delay
+                // setup a delay, with one handler however many sends this instance makes
+                this.tmr.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
                 this.tmr.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 this.tmr.Interval = this.SerialResponseWaitTime;
                 this.tmr.Enabled = true;
@@ -891,7 +905,8 @@ namespace LibUSBlight
                 selectedPort = null;
                 return serialReturn;
             }
-            catch{}
+            // An exception after Open must not leave the port open for the next call.
+            catch{ if (selectedPort != null) selectedPort.Dispose(); }
             return serialReturn;
         }
         /// <summary>

@@ -1,5 +1,6 @@
 // Run against the stand-in lights of stubs/ (stubs/with-lights): USB light on /dev/ttyUSB0, OS
 // light on /dev/ttyUSB1, M4B light on /dev/ttyUSB2. They are shared, so tests run one at a time.
+extern alias Earlier;
 using Xunit;
 using LibUSBlight;
 
@@ -41,6 +42,11 @@ namespace LibUSBlight.Tests
             light.CommPort = "/dev/ttyUSB2";
             byte[] command = light.BuildCommand(ClassM4Blight.LightingMode.Green, ClassM4Blight.BuzzerMode.On, ClassM4Blight.FlashFrequency.Flash17s);
             Assert.Equal(new byte[] { 255, 2, 2, 3, 170 }, light.SendCommand(command));
+
+            // The earlier copy's RED_ON is the same M4B frame, and the light takes it.
+            Earlier::LibUSBlight.ClassM4Blight earlier = new Earlier::LibUSBlight.ClassM4Blight { SerialResponseWaitTime = 300, CommPort = "/dev/ttyUSB2" };
+            Assert.Equal(light.BuildCommand(ClassM4Blight.LightingMode.Red, ClassM4Blight.BuzzerMode.Off, ClassM4Blight.FlashFrequency.NoFlash), earlier.RED_ON);
+            Assert.Equal(earlier.RED_ON, earlier.SendCommand(earlier.RED_ON));
         }
 
         [Fact]

@@ -49,9 +49,13 @@ namespace LibUSBlight
 
             foreach (string port in allPorts)
             {
-                // CommPort keeps its old value if this port vanished since enumeration. The probe
-                // then goes to that previous port.
+                // CommPort keeps its old value if this port vanished since enumeration, so such a
+                // port is skipped rather than probed through the previous one.
                 CommPort = port;
+                if (CommPort != port)
+                {
+                    continue;
+                }
                 byte[] probeCommand = ProbeCommand;
                 byte[] response = SendCommand(probeCommand);
                 if (IsSuccessResponse(probeCommand, response))
