@@ -60,9 +60,8 @@ namespace LibUSBlight
 
         public byte[] BuildCommand(LightingMode light, BuzzerMode buzzer, FlashFrequency flash)
         {
-            // 0xFF and 0xAA equal START and END. For example, green with no buzzer and no flash is
-            // 255, 2, 1, 1, 170.
-            return new byte[] { 0xFF, (byte)light, (byte)buzzer, (byte)flash, 0xAA };
+            // For example, green with no buzzer and no flash is 255, 2, 1, 1, 170.
+            return new byte[] { START, (byte)light, (byte)buzzer, (byte)flash, END };
         }
 
         /// <summary>

@@ -668,7 +668,7 @@ namespace LibUSBlight
         /// RED_ON and RED_OFF are five-byte frames; the tables after them are four bytes long.
         /// </summary>
         public byte[] RED_ON  = { START, 0x04, 0x01, 0x01, END };
-        public byte[] RED_OFF = { 0xFF, 0x01, 0x01, 0x01, 0xAA };
+        public byte[] RED_OFF = { START, 0x01, 0x01, 0x01, END };
         public byte[] GREEN_ON = { 0xA0, 0x02, 0x01, 0xA3 };
         public byte[] GREEN_FLASH = { 0xA0, 0x02, 0x01, 0xB4 };
         public byte[] GREEN_OFF = { 0xA0, 0x02, 0x00, 0xA2 };
