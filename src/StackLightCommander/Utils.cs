@@ -27,7 +27,7 @@ namespace StackLightCommander
 
             for (int i = 0; i < data.Length; i++)
             {
-                Add((int)data[i]);
+                Add(data[i]);
             }
 
         }
@@ -84,7 +84,7 @@ namespace StackLightCommander
             int i = 0;
             foreach (char c in str)
             {
-                words[i] = (byte)Convert.ToInt32(c);
+                words[i] = (byte)c;
                 i++;
             }
             return words;
@@ -95,9 +95,9 @@ namespace StackLightCommander
         /// </summary>
         public string[] SwapArrayElement(string[] ports, int firstElement, int secondElement)
         {
-            string var = ports[firstElement];
+            string tempStr = ports[firstElement];
             ports[firstElement] = ports[secondElement];
-            ports[secondElement] = var;
+            ports[secondElement] = tempStr;
             return ports;
         }
 

@@ -31,7 +31,7 @@ namespace StackLightCommander
             }
             // add all 
             for (int i = 0; i < data.Length; i++) {
-                this.Add((int)data[i]);
+                this.Add(data[i]);
             }
         }
         public void Reset()
@@ -89,7 +89,7 @@ namespace StackLightCommander
             byte[] strBytes = new byte[str.Length];
             int index = 0;
             foreach (char _eachChar in str) {
-                strBytes[index] = (byte)System.Convert.ToInt32(_eachChar);
+                strBytes[index] = (byte)_eachChar;
                 index++;
             }
             return strBytes;
