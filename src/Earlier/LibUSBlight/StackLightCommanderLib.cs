@@ -82,11 +82,11 @@ namespace LibUSBlight
                 // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
                 if (this.CommPort != _port) { continue; }
                 // The probe is a real command, so every light that answers also gets RED_OFF.
-                byte[] sut = SendCommand(this.RED_OFF);
+                byte[] response = SendCommand(this.RED_OFF);
 
                 // The reply must be exactly RED_OFF; a shorter, longer or empty reply fails
                 // SequenceEqual.
-                if ((sut != null) && (sut.SequenceEqual(this.RED_OFF))) {
+                if ((response != null) && (response.SequenceEqual(this.RED_OFF))) {
                     arrayValidatedPorts[_validPortCount] = _port;
                     _validPortCount++;
                 }
@@ -402,10 +402,10 @@ namespace LibUSBlight
                 this.CommPort = _port;
                 // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
                 if (this.CommPort != _port) { continue; }
-                byte[] sut = SendCommand(this.RED_OFF);
+                byte[] response = SendCommand(this.RED_OFF);
 
-                if ((sut != null) && (sut.Length > 0)) {
-                    if (sut[0].ToString() == this.success) {
+                if ((response != null) && (response.Length > 0)) {
+                    if (response[0].ToString() == this.success) {
                         arrayValidatedPorts[_validPortCount] = _port;
                         _validPortCount++;
                     }
@@ -705,12 +705,12 @@ namespace LibUSBlight
                 this.CommPort = _port;
                 // CommPort keeps its old value for a port gone since GetPortNames, so skip that port.
                 if (this.CommPort != _port) { continue; }
-                byte[] sut = SendCommand(this.RED_OFF);
+                byte[] response = SendCommand(this.RED_OFF);
 
-                if ((sut != null) && (sut.Length > 0)) {
+                if ((response != null) && (response.Length > 0)) {
                     // Needs the reply to equal RED_OFF byte for byte, so exactly five matching
                     // bytes.
-                    if (sut.SequenceEqual(this.RED_OFF)) {
+                    if (response.SequenceEqual(this.RED_OFF)) {
                         arrayValidatedPorts[_validPortCount] = _port;
                         _validPortCount++;
                     }
